@@ -10,7 +10,7 @@ public class NotificationBroadcastReceiver : BroadcastReceiver
     {
         // The handler is resolved on each broadcast, so one must be registered in the container
         // before any notification is tapped.
-        System.Service<IConstantNotificationsHandler>.GetInstance().OnReceive(context!, intent!);
+        Service<IConstantNotificationsHandler>.GetInstance().OnReceive(context!, intent!);
     }
 }
 
@@ -19,23 +19,23 @@ public class NotificationBroadcastReceiver : BroadcastReceiver
 /// </summary>
 public class ConstantNotificationsModule : Module
 {
-    private global::Android.Content.Context _context;
+    private Context _context;
 
-    public ConstantNotificationsModule(global::Android.Content.Context context)
+    public ConstantNotificationsModule(Context context)
     {
         this._context = context;
     }
 
-    public override void RegisterServices(EnCore.ICompositionBatch batch)
+    public override void RegisterServices(ICompositionBatch batch)
     {
-        System.CompositionBatchExtentionMethods.Register<EnCore.ConstantNotifications.Core.IConstantNotificationsService>(batch, () => new ConstantNotificationsService(_context));
+        batch.Register<IConstantNotificationsService>(() => new ConstantNotificationsService(_context));
     }
 }
 
 /// <summary>
 /// Implementation of IConstantNotificationService
 /// </summary>
-public class ConstantNotificationsService : EnCore.ConstantNotifications.Core.IConstantNotificationsService
+public class ConstantNotificationsService : IConstantNotificationsService
 {
     private class NotificationData
     {
@@ -58,7 +58,7 @@ public class ConstantNotificationsService : EnCore.ConstantNotifications.Core.IC
     private AndroidX.Core.App.NotificationManagerCompat _notificationManager;
     private Context _context;
 
-    private IConstantNotificationsHandler handler => System.Service<IConstantNotificationsHandler>.GetInstance();
+    private IConstantNotificationsHandler handler => Service<IConstantNotificationsHandler>.GetInstance();
 
     private Dictionary<int, NotificationData> notfications = new();
 
