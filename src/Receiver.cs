@@ -106,13 +106,13 @@ public class ConstantNotificationsService : IConstantNotificationsService
         // RemoveAll so any of them may be called first.
         if (_notificationManager == null)
         {
-            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context!);
+            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context);
         }
 
         // SetOngoing(true) on the builder makes the notification non-dismissable, so it stays
         // until Remove or RemoveAll cancels this id; reusing the id replaces the shown
         // notification instead of adding another.
-        _notificationManager!.Notify(notificationId, builder.Build());
+        _notificationManager.Notify(notificationId, builder.Build());
     }
 
     public void Remove(object data)
@@ -126,10 +126,10 @@ public class ConstantNotificationsService : IConstantNotificationsService
 
         if (_notificationManager == null)
         {
-            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context!);
+            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context);
         }
 
-        _notificationManager!.Cancel(notificationId);
+        _notificationManager.Cancel(notificationId);
     }
 
     public void RemoveAll()
@@ -138,11 +138,11 @@ public class ConstantNotificationsService : IConstantNotificationsService
 
         if (_notificationManager == null)
         {
-            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context!);
+            _notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(_context);
         }
 
         // CancelAll clears every notification this app posted, not only those tracked here.
-        _notificationManager!.CancelAll();
+        _notificationManager.CancelAll();
     }
 
     /// <summary>
